@@ -93,10 +93,9 @@ namespace BelneVel.SmartFlexEffector.InlineForms
     /// <returns>The control to display</returns>
     protected override Control OnDisplayInlineForm(InlineFormParameters parameters, object[] transferParameters)
     {
-      OnPrepareDisplayInlineForm(parameters, transferParameters);
-
       Initialise(parameters);
       BuildInlineForm();
+      OnPrepareDisplayInlineForm(parameters, transferParameters);
       return InlineFormGenerator.GenerateControl();
     }
 
@@ -112,6 +111,7 @@ namespace BelneVel.SmartFlexEffector.InlineForms
     {
       technologyParameters.Clear();
       InlineFormGenerator.Clear();
+      Fields.Clear();
 
       technologyParameters.AddOrChange("IlfProvider", ProviderName);
       technologyParameters.AddOrChange("SFECommand", SFECommand);
@@ -135,6 +135,7 @@ namespace BelneVel.SmartFlexEffector.InlineForms
       InlineFormListField sfeCommand = InlineFormGenerator.AddListField("SFECommand", sfeCommandDefinitions, ILFSelectionChanged);
       sfeCommand.TranslateValues = true;
       sfeCommand.Value = SFECommand;
+      Fields.Add(sfeCommand);
 
       //generate ILF depending on current selection
       switch (SFECommand)
@@ -151,10 +152,43 @@ namespace BelneVel.SmartFlexEffector.InlineForms
           list.Label = "Roboter-DOF:";
           list.Value = "DOF";
           technologyParameters.AddOrChange(list.Key, list.Value); 
+          Fields.Add(list);
           break;
       }
     }
     
+    /// <summary>
+    /// Generates the KRL fold of the selected command, with the parameters to reopen it.
+    /// </summary>
+    /// <returns>The KRL code</returns>
+    protected override string GenerateKrl()
+    {
+      string call = SFECommand + "()";
+      if (SFECommand == SFE_COMMAND_IL.SFE_MOVE_ROB.ToString())
+      {
+        var enables = new Dictionary<string, bool>
+        {
+          { "X", movableAxesField.XEnabled },
+          { "Y", movableAxesField.YEnabled },
+          { "Z", movableAxesField.ZEnabled },
+          { "A", movableAxesField.AEnabled },
+          { "B", movableAxesField.BEnabled },
+          { "C", movableAxesField.CEnabled },
+        };
+        foreach (KeyValuePair<string, bool> enable in enables)
+        {
+          technologyParameters.AddOrChange(movableAxesField.FieldName + "." + enable.Key.ToLowerInvariant() + "enabled", enable.Value.ToString());
+        }
+        call = "SFE_MOVE_ROB({SFE_DOFDAT: " + string.Join(", ", enables.Select(e => e.Key + "Enabled " + (e.Value ? "TRUE" : "FALSE"))) + "})";
+      }
+
+      return string.Join(Environment.NewLine,
+        ";FOLD " + FoldName + " " + SFECommand + IlfFoldMarker,
+        ";Params " + string.Join("; ", technologyParameters.Select(p => p.Key + "=" + p.Value)),
+        call,
+        ";ENDFOLD");
+    }
+
     // helper functions
 
     /// <summary>

@@ -293,7 +293,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
             {
                 KeyLock.View.SetLed(LayoutPosition.LedTopRight, LedType.Orange, LedSize.Large);
                 //ToolTip is shown, then signal turns true
-                owner.UserkeyBarProvider.ShowToolTip(KeyLock, Resources.Strings["SmartFlexEffector Unlock"]);
+                owner.UserkeyBarProvider.ShowToolTip(KeyLock, Resources.Strings["SmartFlexEffector Lock"]);
             }
             else
                 KeyLock.View.SetLed(LayoutPosition.LedTopRight, LedType.Off, LedSize.Large);
