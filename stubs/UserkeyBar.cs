@@ -201,7 +201,7 @@ namespace BelneVel.Common.ApplicationServices.UserkeyBar.Implementation
         /// <summary>
         /// Initializes a new instance of the <see cref="Userkey"/> class.
         /// </summary>
-        public Userkey(string id, bool isToggle, LayoutedArea view)
+        public Userkey(string id, LayoutedArea view)
         {
             ID = id;
             View = view;
@@ -249,7 +249,7 @@ namespace BelneVel.Common.ApplicationServices.UserkeyBar.Implementation
         /// </summary>
         public static IUserkey CreateKey(string id, bool isToggle, int position, LayoutedArea view, IUserkeyBar bar)
         {
-            var key = new Userkey(id, isToggle, view);
+            var key = new Userkey(id, view);
             bar.Userkeys.Insert(Math.Min(position, bar.Userkeys.Count), key);
             return key;
         }

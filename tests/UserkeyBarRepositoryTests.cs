@@ -89,7 +89,7 @@ namespace BelneVel.SmartFlexEffector.Tests
         [Fact]
         public void KeyNotOnTheBarSetsNothing()
         {
-            Bar().KeyEvent(new KeyEventArgs(new Userkey("KeyNone", false, new LayoutedArea()), true));
+            Bar().KeyEvent(new KeyEventArgs(new Userkey("KeyNone", new LayoutedArea()), true));
 
             Assert.Null(Value("SFE_KEY_LOCK"));
             Assert.Null(Value("SFE_KEY_UNLOCK"));
