@@ -86,7 +86,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
         /// </summary>
         public Action<KeyEventArgs> KeyEvent
         {
-            get { return OnKeyEventPackBar; }
+            get { return OnKeyEvent; }
             set { }
         }
 
@@ -179,8 +179,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
         /// <returns>IUserkey</returns>
         private IUserkey CreateKeyLock(string Id, int position)
         {
-            LayoutedArea keyLayoutLock;
-            keyLayoutLock = new LayoutedArea();
+            var keyLayoutLock = new LayoutedArea();
             keyLayoutLock.SetImage(LayoutPosition.Image, sfeLockIconUri);
             if (isLockEnabled.ConvertToBoolean(false))
             {
@@ -211,8 +210,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
         /// <returns>IUserkey</returns>
         private IUserkey CreateKeyUnlock(string Id, int position)
         {
-            LayoutedArea keyLayoutUnlock;
-            keyLayoutUnlock = new LayoutedArea();
+            var keyLayoutUnlock = new LayoutedArea();
             keyLayoutUnlock.SetImage(LayoutPosition.Image, sfeUnlockIconUri);
             if (isUnlockEnabled.ConvertToBoolean(false))
             {
@@ -238,12 +236,10 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
 
         private void OnKeyLockChanged(object sender, EventArgs eventArgs)
         {
-            var key = KeyLock;
         }
 
         private void OnKeyUnlockChanged(object sender, EventArgs e)
         {
-            var key = KeyUnlock;
         }
 
         /// <summary>
@@ -321,7 +317,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
         /// calls the OnKeyLock and ONKeyUnlock methods if a key is pressed or released
         /// </summary>
         /// <param name="args"></param>
-        private void OnKeyEventPackBar(KeyEventArgs args)
+        private void OnKeyEvent(KeyEventArgs args)
         {
             //Equals compares only the ID of the Userkey and not the path so you can use a bar in more than one HMI
             if (args.Key.Equals(KeyLock))

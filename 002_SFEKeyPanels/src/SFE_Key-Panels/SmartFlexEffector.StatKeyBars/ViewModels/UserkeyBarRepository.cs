@@ -129,7 +129,7 @@ namespace BelneVel.SmartFlexEffector.StatKeyBars.ViewModels
                     var dialogService = this.GetService(typeof(IDialogService)) as IDialogService;
                     var messageService = this.GetService(typeof(IMessageService)) as IMessageService;
                     var logBookService = this.GetService(typeof(ILogBookService)) as ILogBookService;
-                    var res = new BelneVel.Common.Technology.TechHandler2.ResourceProviderImpl("SmartFlexEffector", this);
+                    var res = new ResourceProviderImpl("SmartFlexEffector", this);
                     this.messages = new Messages(new MessagesImpl(dialogService, messageService, logBookService, res));
                 }
 
