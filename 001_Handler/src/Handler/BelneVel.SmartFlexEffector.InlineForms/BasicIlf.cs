@@ -43,7 +43,7 @@ namespace BelneVel.SmartFlexEffector.InlineForms
     {
       foreach (SFE_COMMAND_IL command in Enum.GetValues(typeof(SFE_COMMAND_IL)))
       {
-        sfeCommandDefinitions.Add(command.ToString(), "SFE#" + command.ToString());
+        sfeCommandDefinitions.Add(command.ToString(), "SFE#" + command);
       }
       
       // data types
